@@ -58,7 +58,7 @@ namespace EVDEVAN.gui
 			var parent_key = get_property("parent");
 			foreach(element elem in elements)
 			{
-				if(parent_key != null && elem.key == parent_key)
+				if(elem.key == parent_key)
 					parent = elem;
 			}
 		}
