@@ -34,14 +34,14 @@ namespace EVDEVAN.auto
 		public int sleep_time;
 		protected string action_name;
 		protected ArrayList elements;
-		protected ArrayList paramters;
+		protected ArrayList parameters;
 		protected string readystate;
 
-		protected action(string action_name, ArrayList elements, ArrayList paramters, int sleep_time, string readystate)
+		protected action(string action_name, ArrayList elements, ArrayList parameters, int sleep_time, string readystate)
 		{
 			this.action_name = action_name;
 			this.elements = elements;
-			this.paramters = paramters;
+			this.parameters = parameters;
 			this.sleep_time = sleep_time;
 			this.readystate = readystate;
 		}
@@ -64,7 +64,7 @@ namespace EVDEVAN.auto
 				else if(action_name == "click")
 					click(found);
 				else if(action_name == "set_text")
-					set_text(found, (string)paramters[0]);
+					set_text(found, (string)parameters[0]);
 				else if(action_name == "get_text")
 					returns.Add(get_text(found));
 				else

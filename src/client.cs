@@ -96,7 +96,7 @@ namespace evdevan.auto.ie.app
 				}	
 			}
 			
-			var paramter_arr_list = new System.Collections.ArrayList();
+			var parameter_arr_list = new System.Collections.ArrayList();
 			
 			var parm_idx = 0;
 			string parameter_path = null;
@@ -106,10 +106,10 @@ namespace evdevan.auto.ie.app
 			while(true)
 			{
 				parameter_path = exec_folder_path+@"\paramter"+parm_idx;
-				var paramter_content = io.read_file(parameter_path);
-				if(paramter_content != null)
+				var parameter_content = io.read_file(parameter_path);
+				if(parameter_content != null)
 				{
-					paramter_arr_list.Add(paramter_content);
+					parameter_arr_list.Add(parameter_content);
 					parm_idx++;
 				}
 				else
@@ -147,7 +147,7 @@ namespace evdevan.auto.ie.app
 			// desktop windows, anything else, including no elements, selects the browser.
 			if(elems_arr_list != null && elems_arr_list.Count > 0 && ((EVDEVAN.gui.element)elems_arr_list[0]).check_runtime("win"))
 			{
-				var win_action = new EVDEVAN.win.action(exec_element_content, elems_arr_list, paramter_arr_list, sleep_time_ms, readystate);
+				var win_action = new EVDEVAN.win.action(exec_element_content, elems_arr_list, parameter_arr_list, sleep_time_ms, readystate);
 
 				EVDEVAN.auto.result exec_res = null;
 				
@@ -227,7 +227,7 @@ namespace evdevan.auto.ie.app
 			}
 			else
 			{
-				var ie_process = new EVDEVAN.ie.action(exec_element_content, elems_arr_list, paramter_arr_list, sleep_time_ms , readystate);
+				var ie_process = new EVDEVAN.ie.action(exec_element_content, elems_arr_list, parameter_arr_list, sleep_time_ms , readystate);
 				
 				EVDEVAN.auto.result exec_res = null;
 				// start of thread code

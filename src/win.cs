@@ -11,8 +11,8 @@ namespace EVDEVAN.win
 	/// </summary>
 	public class action : auto.action
 	{
-		public action(string action_name, ArrayList elements, ArrayList paramters, int sleep_time, string readystate)
-			: base(action_name, elements, paramters, sleep_time, readystate)
+		public action(string action_name, ArrayList elements, ArrayList parameters, int sleep_time, string readystate)
+			: base(action_name, elements, parameters, sleep_time, readystate)
 		{
 		}
 
