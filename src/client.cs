@@ -227,17 +227,17 @@ namespace evdevan.auto.ie.app
 			}
 			else
 			{
-				var ie_process = new EVDEVAN.ie.action(exec_element_content, elems_arr_list, parameter_arr_list, sleep_time_ms , readystate);
+				var ie_action = new EVDEVAN.ie.action(exec_element_content, elems_arr_list, parameter_arr_list, sleep_time_ms , readystate);
 				
 				EVDEVAN.auto.result exec_res = null;
 				// start of thread code
-				var th_ie_process = new System.Threading.Thread(new ThreadStart(ie_process.run_as_thread));
+				var th_ie_action = new System.Threading.Thread(new ThreadStart(ie_action.run_as_thread));
 						
 				try
 				{
-					th_ie_process.SetApartmentState(ApartmentState.STA);
+					th_ie_action.SetApartmentState(ApartmentState.STA);
 					
-					th_ie_process.Start();
+					th_ie_action.Start();
 				}
 				catch(Exception ex)
 				{
@@ -257,18 +257,18 @@ namespace evdevan.auto.ie.app
 				var exec_start_dt = DateTime.Now;
 				while(exec_res == null)
 				{
-					var tmp_exec_res = ie_process.run_result;
+					var tmp_exec_res = ie_action.run_result;
 					
 					if(tmp_exec_res != null)
 					{
 						exec_res = tmp_exec_res;
 						
-						if(ie_process.sleep_time <= 0)
+						if(ie_action.sleep_time <= 0)
 						{
 							break;
 						}
 						
-						System.Threading.Thread.Sleep(ie_process.sleep_time);
+						System.Threading.Thread.Sleep(ie_action.sleep_time);
 						
 						break;
 					}
@@ -285,9 +285,9 @@ namespace evdevan.auto.ie.app
 					exec_res = new EVDEVAN.auto.result(EVDEVAN.auto.test_status.Fail, EVDEVAN.auto.error_code.ProgramFunction, "ralvolor not respond after execution (detect on ralvolor execute running thread)");
 				}
 				
-				write_result(exec_res, ie_process.returns);
+				write_result(exec_res, ie_action.returns);
 				
-				th_ie_process.Join();
+				th_ie_action.Join();
 			}
 		}//main
 		
