@@ -181,12 +181,10 @@ namespace evdevan.auto.ie.app
 				var exec_start_dt = DateTime.Now;
 				while(exec_res == null)
 				{
-					var tmp_exec_res = win_action.run_result;
+					exec_res = win_action.run_result;
 					
-					if(tmp_exec_res != null)
+					if(exec_res != null)
 					{
-						exec_res = tmp_exec_res;
-						
 						if(win_action.sleep_time <= 0)
 						{
 							break;
@@ -200,11 +198,10 @@ namespace evdevan.auto.ie.app
 						break;
 					}
 					
-					var now = DateTime.Now;
 					// The wait is the page timeout plus 120000 ms (15 * 1000 * 8); with the
 					// default 15 ms timeout the loop gives up after about 120015 ms and a Fail
 					// result is written.
-					if((now - exec_start_dt).TotalMilliseconds > (sleep_time_ms + (15 * 1000 * 8)))
+					if((DateTime.Now - exec_start_dt).TotalMilliseconds > (sleep_time_ms + (15 * 1000 * 8)))
 						break;
 					
 					System.Threading.Thread.Sleep(10);
@@ -257,12 +254,10 @@ namespace evdevan.auto.ie.app
 				var exec_start_dt = DateTime.Now;
 				while(exec_res == null)
 				{
-					var tmp_exec_res = ie_action.run_result;
+					exec_res = ie_action.run_result;
 					
-					if(tmp_exec_res != null)
+					if(exec_res != null)
 					{
-						exec_res = tmp_exec_res;
-						
 						if(ie_action.sleep_time <= 0)
 						{
 							break;
@@ -273,8 +268,7 @@ namespace evdevan.auto.ie.app
 						break;
 					}
 					
-					var now = DateTime.Now;
-					if((now - exec_start_dt).TotalMilliseconds > (sleep_time_ms + (15 * 1000 * 8)))
+					if((DateTime.Now - exec_start_dt).TotalMilliseconds > (sleep_time_ms + (15 * 1000 * 8)))
 						break;
 					
 					System.Threading.Thread.Sleep(10);
@@ -308,9 +302,8 @@ namespace evdevan.auto.ie.app
 			{
 				for(int k = 0; k < returns.Count; k++)
 				{
-					var tmp_return = (string)returns[k];
 					var resultReturnPath = Path.Combine(exec_folder_path, "return"+k);
-					io.write_text_file(tmp_return, resultReturnPath);
+					io.write_text_file((string)returns[k], resultReturnPath);
 				}
 			}
 			
